@@ -1,0 +1,69 @@
+using Newtonsoft.Json;
+using Plugin.Messaging;
+using Plugin.Share;
+using Plugin.Share.Abstractions;
+using System;
+using System.Net;
+using ZaldaTia.Models;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace ZaldaTia.Views
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class ContactUsPage : ContentPage
+    {
+        public ContactUsPage()
+        {
+            InitializeComponent();
+            var client = new WebClient();
+            Title = "Contact Us";
+
+          
+            // Downloads synchronously inside the constructor, so the page blocks until the web
+            // service answers or throws.
+            var content = client.DownloadString(new Uri(Statics.apiLink + "ContentAPI"));
+            WebContent webContent = JsonConvert.DeserializeObject<WebContent>(content);
+
+            // Reads webContent when tapped, so the email and phone values are those fetched at
+            // construction.
+            byemail.Clicked += (s, e) =>
+            {
+                Device.OpenUri(new Uri("mailto:" + webContent.ContactEmail));
+            };
+
+            byphone.Clicked += (s, e) =>
+            {
+                var phoneCallTask = CrossMessaging.Current.PhoneDialer;
+
+                // Only dials on devices that report they can make calls; otherwise the tap does
+                // nothing.
+                if (phoneCallTask.CanMakePhoneCall)
+                {
+                    phoneCallTask.MakePhoneCall(webContent.ContactPhone);
+                }
+
+            };
+
+            share.Clicked += (s, e) =>
+            {
+                var message = new ShareMessage
+                {
+                    Title = "Download ZaldaTia",
+                    Text = "Download ZaldaTia to your phone",
+                    Url = "https://download.example",
+                };
+                CrossShare.Current.Share(message);
+            };
+        }
+
+        /// <summary>
+        /// Wired from the XAML Clicked attribute rather than in the constructor like the other
+        /// buttons.
+        /// </summary>
+        private void Comments_Clicked(object sender, EventArgs e)
+        {
+            Navigation.PushAsync(new AddComment());
+        }
+    }
+}
