@@ -7,6 +7,7 @@ using System.Net;
 using ZaldaTia.Models;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
+using Device = Xamarin.Forms.Device;
 
 namespace ZaldaTia.Views
 {

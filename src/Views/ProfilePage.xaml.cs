@@ -8,6 +8,7 @@ using ZaldaTia.ViewModels;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
+using Device = Xamarin.Forms.Device;
 
 namespace ZaldaTia.Views
 {
@@ -34,6 +35,7 @@ namespace ZaldaTia.Views
             {
                 Device.StartTimer(TimeSpan.FromSeconds(5), () =>
                 {
+                    carouselView.Position = (carouselView.Position + 1) % _records.HomeSlider.Count;
                     return true;
                 });
 

@@ -7,10 +7,8 @@ using Newtonsoft.Json;
 using System.Net.Http;
 
 
-using ZaldaTia.Custom_Controls;
 using ZaldaTia.Models;
 using ZaldaTia.ViewModels;
-using ZaldaTia.Enums;
 using Xamarin.Forms.Xaml;
 
 

@@ -5,6 +5,7 @@ using ZaldaTia.Models;
 using ZaldaTia.ViewModels;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
+using Device = Xamarin.Forms.Device;
 
 namespace ZaldaTia.Views
 {

@@ -9,6 +9,7 @@ using ZaldaTia.Models;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
+using Device = Xamarin.Forms.Device;
 
 namespace ZaldaTia.Views
 {

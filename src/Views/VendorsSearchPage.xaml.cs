@@ -26,7 +26,7 @@ namespace ZaldaTia.Views
         protected int page = 1;
         /// <summary>
         /// Turns false once a LoadMore call returns no items. After that, scrolling to the end only
-        /// hides the loading bar, and the next search does not set it back to true.
+        /// hides the loading bar, until a new search sets it back to true.
         /// </summary>
         protected bool again = true;
         public List<VendorTypeValue> types = new List<VendorTypeValue>();
@@ -76,7 +76,7 @@ namespace ZaldaTia.Views
         {
             Connect con = new Connect();
             Users me = await GetUser();
-            if (me != null)
+            if (me.Id != null)
             {
                 var img = (Image) sender;
                 // The current image file name is the wish-list state: "fav.png" means not listed,
@@ -96,8 +96,7 @@ namespace ZaldaTia.Views
             }
             else
             {
-                // This cast assumes the page's Parent is a VendorCategoriesPage.
-                await ((VendorCategoriesPage) Parent).DisplayAlert("Not Logged in",
+                await DisplayAlert("Not Logged in",
                     "You need to login to use this feature", "OK");
             }
         }
@@ -179,8 +178,10 @@ namespace ZaldaTia.Views
 
         async void SearchBtn_Clicked(object sender, EventArgs e)
         {
-            // A new search clears earlier results, but page and again keep their old values.
+            // A new search clears earlier results and starts paging again from its first page.
             bindings = new List<BindingItem>();
+            page = 1;
+            again = true;
             IsLoading = true;
             try
             {

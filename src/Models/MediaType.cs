@@ -1,0 +1,8 @@
+namespace ZaldaTia.Models
+{
+    public enum MediaType
+    {
+        Image,
+        Video
+    }
+}

@@ -1,0 +1,8 @@
+namespace ZaldaTia.Models
+{
+    public class Offers
+    {
+        public int Id { get; set; }
+        public string Title { get; set; }
+    }
+}

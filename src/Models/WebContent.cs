@@ -1,0 +1,8 @@
+namespace ZaldaTia.Models
+{
+    public class WebContent
+    {
+        public string ContactEmail { get; set; }
+        public string ContactPhone { get; set; }
+    }
+}
