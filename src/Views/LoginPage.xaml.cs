@@ -73,8 +73,9 @@ namespace ZaldaTia.Views
         async void SignUpLink_Clicked(object sender, EventArgs e)
         {
             SignUp signUp = new SignUp();
-            // SignUp has stored the new user when it raises this, and closes itself afterwards.
-            signUp.OperationCompleted += async (s, ev) => await Completed();
+            // SignUp has stored the new user when it raises this; this page completes once SignUp
+            // has closed itself.
+            signUp.OperationCompleted += (s, ev) => Xamarin.Forms.Device.BeginInvokeOnMainThread(async () => await Completed());
             await Navigation.PushModalAsync(signUp);
         }
 

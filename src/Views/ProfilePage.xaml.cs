@@ -138,6 +138,15 @@ namespace ZaldaTia.Views
             if (user.Id == null)
             {
                 LoginPage loginPage = new LoginPage(_records.ShowFacebookLogin, true);
+                // Once signed in, the user is reloaded and the logout item comes back.
+                loginPage.OperationCompleted += async (s, ev) =>
+                {
+                    _user = await GetUser();
+                    if (_user.Id != null)
+                    {
+                        ToolbarItems.Add(logout);
+                    }
+                };
                 await Shell.Current.Navigation.PushModalAsync(loginPage);
             }
             else
