@@ -29,6 +29,13 @@ namespace ZaldaTia.Tests
         public static Task<string> Register(this Phone phone, string name, string password = "secret") =>
             new HttpClient().GetStringAsync($"{phone.ApiUrl}/api/Register?Username={name}&Email={name}@example.com&Password={password}&FirstName=Anna&LastName=Smith&WeddingDate=2030-06-20");
 
+        /// <summary>Picks the first country and goes on without signing in.</summary>
+        public static async Task<string> Guest(this Phone phone)
+        {
+            await phone.Tap("cyprus.png");
+            return await phone.Tap("continue without signing in");
+        }
+
         /// <summary>Picks the first country and signs a new user up from the first sign-in page.</summary>
         public static async Task<string> SignUp(this Phone phone, string name, string weddingDate = "2030-06-20")
         {

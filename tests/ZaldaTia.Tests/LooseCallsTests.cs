@@ -1,6 +1,9 @@
 using SkiaSharp;
+using Xamarin.Forms;
 using Xunit;
+using ZaldaTia.Host;
 using ZaldaTia.Models;
+using ZaldaTia.Views;
 
 namespace ZaldaTia.Tests
 {
@@ -32,6 +35,19 @@ namespace ZaldaTia.Tests
             using var codec = SKCodec.Create(new SKMemoryStream(resized));
             Assert.Equal(SKEncodedImageFormat.Jpeg, codec.EncodedFormat);
             Assert.Equal(new SKSizeI(30, 20), codec.Info.Size);
+        }
+
+        [Fact]
+        public async Task AboutPagesLearnMoreOpensItsAddress()
+        {
+            await using var phone = await Phone.StartAsync();
+            var about = new AboutPage();
+            var learnMore = (Button)((StackLayout)((ScrollView)((Grid)about.Content).Children[1]).Content).Children.Last();
+
+            ((IButtonController)learnMore).SendClicked();
+
+            Assert.Equal("About", about.Title);
+            Assert.Contains("opened: https://aka.ms/xamarin-quickstart", await phone.SendAsync(""));
         }
     }
 }
