@@ -28,10 +28,7 @@ namespace ZaldaTia.Api
 
         public static Store Load()
         {
-            var path = Path.Combine(AppContext.BaseDirectory, "seed.json");
-            if (!File.Exists(path))
-                path = Path.Combine(Path.GetDirectoryName(typeof(Store).Assembly.Location), "seed.json");
-            return JsonConvert.DeserializeObject<Store>(File.ReadAllText(path));
+            return JsonConvert.DeserializeObject<Store>(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "seed.json")));
         }
     }
 

@@ -12,7 +12,6 @@ using System.Threading.Tasks;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
 using Device = Xamarin.Forms.Device;
-using Switch = Xamarin.Forms.Switch;
 using ZaldaTia.Api;
 using ZaldaTia.Models;
 
@@ -182,7 +181,6 @@ namespace ZaldaTia.Host
                 case Button button: ((IButtonController)button).SendClicked(); return null;
                 case ImageButton imageButton: ((IButtonController)imageButton).SendClicked(); return null;
                 case CheckBox check: check.IsChecked = !check.IsChecked; return null;
-                case Switch sw: sw.IsToggled = !sw.IsToggled; return null;
                 case ToolbarItem item: ((IMenuItemController)item).Activate(); return null;
                 case ListRow row: row.List.NotifyRowTapped(row.Index, row.Cell); return null;
                 case View view when view.GestureRecognizers.OfType<TapGestureRecognizer>().Any():

@@ -96,9 +96,6 @@ namespace ZaldaTia.Host
                 case CheckBox check:
                     lines.Add($"{indent}[{Add(check)}] checkbox: {(check.IsChecked ? "[x]" : "[ ]")}");
                     break;
-                case Switch sw:
-                    lines.Add($"{indent}[{Add(sw)}] switch: {(sw.IsToggled ? "on" : "off")}");
-                    break;
                 case Image image:
                     lines.Add($"{indent}image: {Source(image.Source)}");
                     break;
@@ -159,30 +156,16 @@ namespace ZaldaTia.Host
                 if (list is FlowListView)
                 {
                     // Each column view of the row carries its own tap, so it prints as its own line.
-                    CellContent(cell, inner, indent + "  ");
+                    Walk(((ViewCell)cell).View, inner, indent + "  ");
                     if (i == 0) lines.Add(indent + "list:");
                     lines.AddRange(inner);
                 }
                 else
                 {
                     int n = Add(new ListRow { List = list, Index = i, Cell = cell });
-                    CellContent(cell, inner, "");
+                    Walk(((ViewCell)cell).View, inner, "");
                     lines.Add($"{indent}[{n}] row: {Inline(inner)}");
                 }
-            }
-        }
-
-        void CellContent(Cell cell, List<string> lines, string indent)
-        {
-            switch (cell)
-            {
-                case ViewCell view: Walk(view.View, lines, indent); break;
-                case ImageCell image: lines.Add($"{indent}image: {Source(image.ImageSource)}"); goto case null;
-                case TextCell text:
-                    if (!string.IsNullOrEmpty(text.Text)) lines.Add(indent + OneLine(text.Text));
-                    if (!string.IsNullOrEmpty(text.Detail)) lines.Add(indent + OneLine(text.Detail));
-                    break;
-                case null: break;
             }
         }
 
@@ -196,8 +179,7 @@ namespace ZaldaTia.Host
                 realized.Items = items;
                 realized.Views = items.Select(item =>
                 {
-                    var template = carousel.ItemTemplate is DataTemplateSelector selector ? selector.SelectTemplate(item, carousel) : carousel.ItemTemplate;
-                    var view = template?.CreateContent() as View ?? new Label { Text = item?.ToString() };
+                    var view = (View)carousel.ItemTemplate.CreateContent();
                     view.BindingContext = item;
                     carousel.AddLogicalChild(view);
                     return view;
@@ -229,7 +211,6 @@ namespace ZaldaTia.Host
                 case null: return "(none)";
                 case FileImageSource file: return string.IsNullOrEmpty(file.File) ? "(none)" : file.File;
                 case UriImageSource uri: return uri.Uri?.OriginalString ?? "(none)";
-                case FontImageSource font: return "font " + font.Glyph;
                 default: return "(" + source.GetType().Name + ")";
             }
         }
