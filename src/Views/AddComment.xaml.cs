@@ -48,9 +48,8 @@ namespace ZaldaTia.Views
             if (passed)
             {
                 Connect rest = new Connect();
-                // Values are joined raw, with no URL encoding, so an "&" or "=" typed into a field
-                // changes the fields the service receives.
-                string pd = "fullname=" + FullNameEntry.Text + "&email=" + EmailEntry.Text + "&phonenumber=" + PhoneNumberEntry.Text + "&comment=" + CommentEntry.Text;
+                // Each value is URL-encoded, so the service receives the fields exactly as typed.
+                string pd = "fullname=" + Uri.EscapeDataString(FullNameEntry.Text) + "&email=" + Uri.EscapeDataString(EmailEntry.Text) + "&phonenumber=" + Uri.EscapeDataString(PhoneNumberEntry.Text) + "&comment=" + Uri.EscapeDataString(CommentEntry.Text);
                 await rest.DownloadData(Statics.apiLink + "SendMessage", pd);
 
                 // The thank-you alert runs after the send is awaited, and the fields are cleared

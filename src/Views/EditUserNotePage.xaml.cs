@@ -28,7 +28,7 @@ namespace ZaldaTia.Views
         private async void Deletebtn_Clicked(object sender, EventArgs e)
         {
             var connect = new Connect();
-            connect.DeleteFromServer(Statics.apiLink + "UserNotes/" + _note.Id);
+            await connect.DeleteFromServer(Statics.apiLink + "UserNotes/" + _note.Id);
             OperationCompleted?.Invoke(this, EventArgs.Empty);
             await Navigation.PopAsync();
         }

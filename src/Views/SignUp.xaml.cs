@@ -47,7 +47,7 @@ namespace ZaldaTia.Views
             string token = await con.GetData("FirebaseToken");
             string uri = Statics.apiLink + "Register";
            
-            var resp = await con.DownloadData(uri,$"Username={NameEntry.Text}&Email={EmailEntry.Text}&Password={PasswordEntry.Text}&Token={token}&FirstName={FirstNameEntry.Text}&LastName={LastNameEntry.Text}&WeddingDate={weddingDate.Date.ToString()}");
+            var resp = await con.DownloadData(uri,$"Username={Uri.EscapeDataString(NameEntry.Text ?? "")}&Email={Uri.EscapeDataString(EmailEntry.Text ?? "")}&Password={Uri.EscapeDataString(PasswordEntry.Text ?? "")}&Token={token}&FirstName={Uri.EscapeDataString(FirstNameEntry.Text ?? "")}&LastName={Uri.EscapeDataString(LastNameEntry.Text ?? "")}&WeddingDate={weddingDate.Date.ToString()}");
 
             try
             {  

@@ -20,14 +20,14 @@ namespace ZaldaTia.Tests
             Assert.Contains("ALERT WARNING: Email is mandatory / Phone Number is mandatory / Comment is mandatory", await phone.Tap("Send"));
             Assert.Empty(phone.Store.Messages);
 
-            await phone.Type("email", "anna@example.com");
-            await phone.Type("phone number", "99123456");
-            await phone.Type("comment", "Lovely app");
+            await phone.Type("email", "anna+wedding@example.com");
+            await phone.Type("phone number", "+357 99 123456");
+            await phone.Type("comment", "Cake & flowers");
             var sent = await phone.Tap("Send");
             Assert.Contains("ALERT Thank you", sent);
             Assert.DoesNotContain("Anna Smith", sent);
             var message = Assert.Single(phone.Store.Messages);
-            Assert.Equal(("Anna Smith", "Lovely app"), (message.FullName, message.Comment));
+            Assert.Equal(("Anna Smith", "anna+wedding@example.com", "+357 99 123456", "Cake & flowers"), (message.FullName, message.Email, message.PhoneNumber, message.Comment));
         }
     }
 }

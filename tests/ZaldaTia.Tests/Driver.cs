@@ -37,7 +37,7 @@ namespace ZaldaTia.Tests
         }
 
         /// <summary>Picks the first country and signs a new user up from the first sign-in page.</summary>
-        public static async Task<string> SignUp(this Phone phone, string name, string weddingDate = "2030-06-20")
+        public static async Task<string> SignUp(this Phone phone, string name, string weddingDate = "2030-06-20", string password = "secret")
         {
             await phone.Tap("cyprus.png");
             await phone.Tap("SIGN UP");
@@ -46,7 +46,7 @@ namespace ZaldaTia.Tests
             await phone.Pick("date:", weddingDate);
             await phone.Type("username", name);
             await phone.Type("email", name + "@example.com");
-            await phone.Type("password", "secret");
+            await phone.Type("password", password);
             return await phone.Tap("button: SIGN UP");
         }
     }

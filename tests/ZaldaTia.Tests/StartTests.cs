@@ -32,7 +32,7 @@ namespace ZaldaTia.Tests
         public async Task AfterLogOutTheMenusSignInShowsTheServersErrorThenStoresTheUser()
         {
             await using var phone = await Phone.StartAsync();
-            await phone.SignUp("bob");
+            await phone.SignUp("bob", password: "p+ss&1=x");
             Assert.DoesNotContain("logout.png", await phone.Tap("logout.png"));
 
             Assert.Contains("page: LoginPage \"Sign in\" (modal)", await phone.Tap("usr.png"));
@@ -40,7 +40,7 @@ namespace ZaldaTia.Tests
             await phone.Type("password", "wrong");
             Assert.Contains("ALERT Error: Incorrect password.", await phone.Tap("SIGN IN"));
 
-            await phone.Type("password", "secret");
+            await phone.Type("password", "p+ss&1=x");
             var home = await phone.Tap("SIGN IN");
             Assert.Contains("page: ProfilePage", home);
             Assert.Contains("logout.png", home);
