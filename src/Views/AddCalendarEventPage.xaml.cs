@@ -29,11 +29,11 @@ namespace ZaldaTia.Views
         {
             try
             {
-                // Turns the picked time into 12-hour text and joins it to the date, then
+                // Turns the picked time into 24-hour text and joins it to the date, then
                 // DateTime.Parse reads it back. Example: 14:30 on the chosen day becomes
-                // "2024-05-01 02:30 PM".
-                string dateStart = Date.Date.ToString("yyyy-MM-dd") + " " + Convert.ToDateTime(StartTime.Time.ToString()).ToString("hh:mm tt");
-                string dateEnd = Date.Date.ToString("yyyy-MM-dd") + " " + Convert.ToDateTime(EndTime.Time.ToString()).ToString("hh:mm tt");
+                // "2024-05-01 14:30", whether or not the device's culture has AM/PM designators.
+                string dateStart = Date.Date.ToString("yyyy-MM-dd") + " " + Convert.ToDateTime(StartTime.Time.ToString()).ToString("HH:mm");
+                string dateEnd = Date.Date.ToString("yyyy-MM-dd") + " " + Convert.ToDateTime(EndTime.Time.ToString()).ToString("HH:mm");
                 string subject = Subject.Text;
                 // Stays null when no colour is picked; only a failure inside the try brings up the
                 // alert.

@@ -32,8 +32,8 @@ namespace ZaldaTia.Views
             var connect = new Connect();
 
             String URL = Statics.apiLink+ "CountriesList";
-            // A null response body leaves countries null and the loop below throws.
-            var countries = JsonConvert.DeserializeObject<List<Country>>(await connect.DownloadData(URL, ""));
+            // An empty or null response body gives no countries, so no flag is shown.
+            var countries = JsonConvert.DeserializeObject<List<Country>>(await connect.DownloadData(URL, "")) ?? new List<Country>();
             foreach(var row in countries)
             {
                 var _countryLogo = new ImageButton

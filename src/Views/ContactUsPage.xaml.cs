@@ -21,13 +21,20 @@ namespace ZaldaTia.Views
             Title = "Contact Us";
 
           
-            // Downloads synchronously inside the constructor, so the page blocks until the web
-            // service answers or throws.
-            var content = client.DownloadString(new Uri(Statics.apiLink + "ContentAPI"));
-            WebContent webContent = JsonConvert.DeserializeObject<WebContent>(content);
+            // Downloads in the background, so the page does not wait for the web service. Until
+            // the answer comes, or when the download fails or the body is "null", webContent
+            // stays empty.
+            WebContent webContent = new WebContent();
+            client.DownloadStringCompleted += (s, e) =>
+            {
+                if (e.Error == null)
+                    webContent = JsonConvert.DeserializeObject<WebContent>(e.Result) ?? webContent;
+                client.Dispose();
+            };
+            client.DownloadStringAsync(new Uri(Statics.apiLink + "ContentAPI"));
 
-            // Reads webContent when tapped, so the email and phone values are those fetched at
-            // construction.
+            // Reads webContent when tapped, so the email and phone values are those fetched
+            // since construction.
             byemail.Clicked += (s, e) =>
             {
                 Device.OpenUri(new Uri("mailto:" + webContent.ContactEmail));

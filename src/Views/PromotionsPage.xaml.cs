@@ -80,13 +80,21 @@ namespace ZaldaTia.Views
         }
         public List<Blog> GetFeatured(int countryId)
         {
-            WebClient client = new WebClient();
-
-            // Blocking download on the calling thread; the constructor waits for it before the
-            // page can show. A network or parse failure throws out of the constructor, and a JSON
-            // "null" body yields null, so the caller's Count check would then throw.
-            List<Blog> recommendations = JsonConvert.DeserializeObject<List<Blog>>(client.DownloadString(Statics.apiLink + "Blogs/Featured?countryId=" + countryId));
-            return recommendations;
+            using (WebClient client = new WebClient())
+            {
+                // Blocking download on the calling thread; the constructor waits for it before the
+                // page can show. A network failure or a JSON "null" body gives an empty list, so the
+                // featured strip is hidden instead of the constructor throwing.
+                List<Blog> recommendations = new List<Blog>();
+                try
+                {
+                    recommendations = JsonConvert.DeserializeObject<List<Blog>>(client.DownloadString(Statics.apiLink + "Blogs/Featured?countryId=" + countryId)) ?? recommendations;
+                }
+                catch (WebException)
+                {
+                }
+                return recommendations;
+            }
         }
     }
 }

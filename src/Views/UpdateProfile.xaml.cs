@@ -15,7 +15,7 @@ namespace ZaldaTia.Views
     {
         public event EventHandler<EventArgs> OperationCompleted;
         protected Users _user;
-        protected Stream stream;
+        protected MemoryStream stream;
 
         /// <summary>
         /// Fills the form from the given user. Empty or missing values leave an entry blank, and a
@@ -178,7 +178,9 @@ namespace ZaldaTia.Views
                 // If no photo was picked, no UImage part is sent.
                 if (stream != null)
                 {
-                    StreamContent file = new StreamContent(stream);
+                    // Each send reads its own copy, so a retry after a failed send uploads the whole
+                    // image again.
+                    StreamContent file = new StreamContent(new MemoryStream(stream.ToArray()));
                     // Each submit gets a new GUID file name ending in ".jpg", whatever image
                     // format the picker returned.
                     file.Headers.ContentDisposition = new ContentDispositionHeaderValue("form-data") { Name = "UImage", FileName = imgguid };
@@ -230,10 +232,16 @@ namespace ZaldaTia.Views
         async void PickPictureButton_Clicked(object sender, EventArgs e)
         {
             var b = (Button)sender;
-            // The picked stream is kept until Update is pressed and then sent as the UImage part.
-            // Picking again replaces it.
-            stream = await DependencyService.Get<IPicturePicker>().GetImageStreamAsync();
-            ImgLabel.Text = "Profile Image: 1 Image added";
+            // The picked image is copied and kept until Update is pressed and then sent as the
+            // UImage part. Picking again replaces it; a cancelled pick keeps what was there.
+            Stream picked = await DependencyService.Get<IPicturePicker>().GetImageStreamAsync();
+            if (picked != null)
+            {
+                stream = new MemoryStream();
+                using (picked)
+                    await picked.CopyToAsync(stream);
+                ImgLabel.Text = "Profile Image: 1 Image added";
+            }
         }
     }
 }

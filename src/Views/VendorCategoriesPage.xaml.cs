@@ -48,11 +48,14 @@ namespace ZaldaTia.Views
             {
                 Device.StartTimer(TimeSpan.FromSeconds(3), () =>
                 {
+                    // A popped page has no Parent and is never shown again, so its timer stops.
+                    if (Parent == null)
+                        return false;
                     // Wraps past the last slide back to the first: with 3 slides, position 2
                     // becomes 0.
                     carouselView.Position = (carouselView.Position + 1) % records.AdsSlider.Count;
-                    // Returning true keeps the timer repeating every 3 seconds for as long as the
-                    // app runs, even after this page is popped.
+                    // Returning true keeps the timer repeating every 3 seconds while the page is
+                    // on a navigation stack.
                     return true;
                 });
             }

@@ -177,7 +177,8 @@ namespace ZaldaTia.Views
                         allBranches2[i] = selectedpost.VendorBranches[i].PhoneNumber;
                     }
                     var selectedBranch = await DisplayActionSheet("Choose a number to call", "Cancel", null, allBranches2);
-                    if (PhoneCallTask.CanMakePhoneCall)
+                    // Cancel returns "Cancel" and dismissing returns null; neither is dialled.
+                    if (selectedBranch != null && selectedBranch != "Cancel" && PhoneCallTask.CanMakePhoneCall)
                     {
                         PhoneCallTask.MakePhoneCall(selectedBranch);
                     }
@@ -205,7 +206,10 @@ namespace ZaldaTia.Views
                         allBranches2[i] = selectedpost.VendorBranches[i].Whatsapp;
                     }
                     var selectedBranch = await DisplayActionSheet("Choose a number to chat with", "Cancel", null, allBranches2);
-                    Xamarin.Forms.OpenWhatsApp.Chat.Open(selectedBranch, null);
+                    if (selectedBranch != null && selectedBranch != "Cancel")
+                    {
+                        Xamarin.Forms.OpenWhatsApp.Chat.Open(selectedBranch, null);
+                    }
                 }
             }
         }

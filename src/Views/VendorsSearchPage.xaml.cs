@@ -119,12 +119,14 @@ namespace ZaldaTia.Views
             {
                 PropertyChanged(this, new PropertyChangedEventArgs(propName));
             }
+            // The event above hides BindableObject's, which is the one bindings listen to.
+            OnPropertyChanged(propName);
         }
 
         public async Task<bool> LoadMore()
         {
-            // The page number goes up before the request, so a failed request still moves on to
-            // the next page.
+            // The page number goes up before the request; when the request fails, the caller
+            // steps it back, so the next try asks for the same page.
             page += 1;
             Connect con = new Connect();
             MultipartFormDataContent data = new MultipartFormDataContent();
@@ -168,7 +170,17 @@ namespace ZaldaTia.Views
             {
                 morevendors.IsVisible = true;
                 if (again)
-                    again = await LoadMore();
+                {
+                    try
+                    {
+                        again = await LoadMore();
+                    }
+                    catch (Exception)
+                    {
+                        page -= 1;
+                        morevendors.IsVisible = false;
+                    }
+                }
                 else
                 {
                     morevendors.IsVisible = false;
@@ -206,6 +218,7 @@ namespace ZaldaTia.Views
             }
             catch (Exception)
             {
+                await DisplayAlert("Error", "An error occured, please try again later", "OK");
             }
 
             IsLoading = false;

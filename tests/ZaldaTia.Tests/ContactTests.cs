@@ -28,6 +28,12 @@ namespace ZaldaTia.Tests
             Assert.DoesNotContain("Anna Smith", sent);
             var message = Assert.Single(phone.Store.Messages);
             Assert.Equal(("Anna Smith", "anna+wedding@example.com", "+357 99 123456", "Cake & flowers"), (message.FullName, message.Email, message.PhoneNumber, message.Comment));
+
+            phone.Store.Content = null;
+            await phone.SendAsync("restart");
+            await phone.Guest();
+            await phone.SendAsync("tab Contact Us");
+            Assert.Contains("opened: mailto:", await phone.Tap("button: Contact Us"));
         }
     }
 }

@@ -52,6 +52,10 @@ namespace ZaldaTia.Tests
             var fields = new[] { ("entry: \"\"", "Smith"), ("entry: \"\"", "31"), ("entry: \"\"", "Limassol"), ("entry: \"\"", "Cyprus"), ("entry: \"\"", "1 Main St"), ("entry: \"\"", "99123456") };
             foreach (var (empty, value) in fields)
                 await phone.Type(empty, value);
+            string media = phone.Store.MediaFolder;
+            phone.Store.MediaFolder = photo;   // a file, so the server fails to store the photo
+            Assert.Contains("ALERT Error: An error occured, please try again later", await phone.Tap("Update"));
+            phone.Store.MediaFolder = media;
             Assert.Contains("page: ProfilePage", await phone.Tap("Update"));
 
             var kept = Assert.Single(phone.Store.Users).User;

@@ -1,3 +1,4 @@
+using System.Globalization;
 using Xunit;
 using ZaldaTia.Host;
 
@@ -33,16 +34,22 @@ namespace ZaldaTia.Tests
             Assert.Contains("Licence not valid", await phone.Tap("My Calendar"));
             await phone.Tap("Add");
             await phone.Pick("date:", "2030-01-10");
-            await phone.Pick("time: 00:00", "10:00");
-            await phone.Pick("time: 00:00", "11:30");
+            await phone.Pick("time: 00:00", "14:00");
+            await phone.Pick("time: 00:00", "15:30");
             await phone.Pick("Select a Color", "Green");
 
             Assert.Contains("ALERT Alert: All fields are required.", await phone.Tap("SAVE"));
 
             await phone.Type("entry", "Tasting");
-            var calendar = await phone.Tap("SAVE");
+            // A device culture with no AM/PM designators.
+            var culture = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+            culture.DateTimeFormat.AMDesignator = culture.DateTimeFormat.PMDesignator = "";
+            CultureInfo.DefaultThreadCurrentCulture = culture;
+            string calendar;
+            try { calendar = await phone.Tap("SAVE"); }
+            finally { CultureInfo.DefaultThreadCurrentCulture = null; }
             Assert.Contains("page: CalendarPage \"My Calendar\"", calendar);
-            Assert.Contains("2030-01-10 10:00-11:30 Tasting", calendar);
+            Assert.Contains("2030-01-10 14:00-15:30 Tasting", calendar);
         }
 
         [Fact]

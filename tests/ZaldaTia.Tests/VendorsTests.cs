@@ -1,3 +1,4 @@
+using Xamarin.Forms;
 using Xunit;
 using ZaldaTia.Host;
 
@@ -15,6 +16,7 @@ namespace ZaldaTia.Tests
             await phone.SignUp("anna");
             await phone.SendAsync("tab Vendors");
             Assert.Contains("page: VendorCategoriesPage \"Venues\"", await phone.Tap("| Venues"));
+            var venues = Shell.Current.Navigation.NavigationStack.Last();
 
             var halls = await phone.Tap("| Halls");
             Assert.Contains("page: allVendors \"Halls\"", halls);
@@ -30,6 +32,13 @@ namespace ZaldaTia.Tests
             await phone.SendAsync("back");
             await TapHeart(phone, "Vendors/1/thumb.jpg");
             Assert.Empty(phone.Store.WishLists);
+
+            await phone.SendAsync("back");
+            await phone.SendAsync("back");
+            var ads = venues.FindByName<CarouselView>("carouselView");
+            int shown = ads.Position;
+            await Task.Delay(TimeSpan.FromSeconds(3.5));
+            Assert.Equal(shown, ads.Position);
         }
 
         [Fact]
@@ -87,6 +96,12 @@ namespace ZaldaTia.Tests
             await phone.Tap("favselected.png");
             Assert.Empty(phone.Store.WishLists);
 
+            foreach (var by in new[] { "Call", "Whatsapp" })
+            {
+                await phone.Tap("Request more information");
+                await phone.SendAsync("choose " + by);
+                Assert.DoesNotContain("opened:", await phone.SendAsync("choose Cancel"));
+            }
             Assert.Contains("ACTION SHEET Request more details by: Call | Email | Whatsapp", await phone.Tap("Request more information"));
             var branches = await phone.SendAsync("choose Call");
             string second = phone.Store.Suppliers.Single(s => s.Item.Id == 1).Item.VendorBranches[1].PhoneNumber;
