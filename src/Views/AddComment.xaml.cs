@@ -49,8 +49,8 @@ namespace ZaldaTia.Views
             {
                 Connect rest = new Connect();
                 // Each value is URL-encoded, so the service receives the fields exactly as typed.
-                string pd = "fullname=" + Uri.EscapeDataString(FullNameEntry.Text) + "&email=" + Uri.EscapeDataString(EmailEntry.Text) + "&phonenumber=" + Uri.EscapeDataString(PhoneNumberEntry.Text) + "&comment=" + Uri.EscapeDataString(CommentEntry.Text);
-                await rest.DownloadData(Statics.apiLink + "SendMessage", pd);
+                string query = "fullname=" + Uri.EscapeDataString(FullNameEntry.Text) + "&email=" + Uri.EscapeDataString(EmailEntry.Text) + "&phonenumber=" + Uri.EscapeDataString(PhoneNumberEntry.Text) + "&comment=" + Uri.EscapeDataString(CommentEntry.Text);
+                await rest.DownloadData(Statics.apiLink + "SendMessage", query);
 
                 // The thank-you alert runs after the send is awaited, and the fields are cleared
                 // only after the user closes it.

@@ -45,10 +45,10 @@ namespace ZaldaTia.Views
         {
             if (_user.Id == null)
             {
-                LoginPage dd = new LoginPage(ShowFacebook, true);
+                LoginPage loginPage = new LoginPage(ShowFacebook, true);
                 // After login the user is reloaded from stored data; if the Id is still null the
                 // page stays on the prompt.
-                dd.OperationCompleted += async (s, e) =>
+                loginPage.OperationCompleted += async (s, e) =>
                 {
                     this._user = await GetUser();
                     if (_user.Id != null)
@@ -59,7 +59,7 @@ namespace ZaldaTia.Views
                         loggedin.IsVisible = true;
                     }
                 };
-                await this.Navigation.PushModalAsync(dd);
+                await this.Navigation.PushModalAsync(loginPage);
             }
             // Also runs once the login modal is pushed, before login finishes, so the calendar is
             // first bound to the signed-out user.
@@ -74,15 +74,15 @@ namespace ZaldaTia.Views
         /// </summary>
         public async System.Threading.Tasks.Task<Users> GetUser()
         {
-            Connect cc = new Connect();
-            var userdata = await cc.GetData("User");
-            var userdata1 = new Users();
+            Connect connect = new Connect();
+            var stored = await connect.GetData("User");
+            var user = new Users();
 
-            if (!string.IsNullOrEmpty(userdata))
+            if (!string.IsNullOrEmpty(stored))
             {
-                userdata1 = JsonConvert.DeserializeObject<Users>(userdata);                
+                user = JsonConvert.DeserializeObject<Users>(stored);                
             }
-            return userdata1;            
+            return user;            
         }
 
         void Calendar_SelectionChanged(System.Object sender, Syncfusion.SfCalendar.XForms.SelectionChangedEventArgs e)
@@ -102,14 +102,14 @@ namespace ZaldaTia.Views
 
         void AddBtn_Clicked(object sender, EventArgs e)
         {
-            AddCalendarEventPage dd = new AddCalendarEventPage(_user);
+            AddCalendarEventPage addEventPage = new AddCalendarEventPage(_user);
             // A new view model is built so the calendar reloads events including the one just
             // added.
-            dd.OperationCompleted += (s, ev) => {
+            addEventPage.OperationCompleted += (s, ev) => {
                 calendar.BindingContext = new CalendarViewModel(_user);
                 calendar.Refresh();
             };
-            Navigation.PushAsync(dd);
+            Navigation.PushAsync(addEventPage);
         }
     }
 }

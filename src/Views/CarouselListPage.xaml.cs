@@ -13,7 +13,7 @@ namespace ZaldaTia.Views
             InitializeComponent();
             NavigationPage.SetHasBackButton(this, true);            
             NavigationPage.SetHasNavigationBar(this, true);
-            var req = new List<Models.Views>();
+            var slides = new List<Models.Views>();
             // Each gallery entry becomes one carousel slide in list order; an empty list gives an
             // empty carousel.
             foreach(var i in media)
@@ -21,16 +21,16 @@ namespace ZaldaTia.Views
                 if (i.MediaType == MediaType.Image)
                 {
                     ImageView image = new ImageView(i);
-                    req.Add(new Models.Views { content = image });
+                    slides.Add(new Models.Views { content = image });
                 }
                 else
                 {
-                    VideoView image = new VideoView(i);
-                    req.Add(new Models.Views { content = image });
+                    VideoView video = new VideoView(i);
+                    slides.Add(new Models.Views { content = video });
                 }
             }
             // Set directly, replacing the SliderViews binding declared in the XAML.
-            imgSlider.ItemsSource = req;
+            imgSlider.ItemsSource = slides;
         }
 
        

@@ -36,23 +36,23 @@ namespace ZaldaTia.Views
             var countries = JsonConvert.DeserializeObject<List<Country>>(await connect.DownloadData(URL, "")) ?? new List<Country>();
             foreach(var row in countries)
             {
-                var _countryLogo = new ImageButton
+                var countryLogo = new ImageButton
                 {
                     WidthRequest = 100,
                     HeightRequest = 50,
                     BackgroundColor = Color.Transparent,
                     Source = ImageSource.FromUri(new Uri(Statics.MediaLink + row.ThumbPath)),
                 };
-                _countryLogo.Clicked += async (s, e) =>
+                countryLogo.Clicked += async (s, e) =>
                   {
                         // Each handler captures its own row, so every flag reports its own country
                         // Id.
                         _countryId = row.Id;
                       OperationCompleted?.Invoke(this, EventArgs.Empty);
                   };
-                _countryLogo.Margin = new Thickness(10,0,10,0);
+                countryLogo.Margin = new Thickness(10,0,10,0);
                 // Flags are appended in the order the service returns them, in one horizontal row.
-                countrieslist.Children.Add(_countryLogo);
+                countrieslist.Children.Add(countryLogo);
             }
         }
     }

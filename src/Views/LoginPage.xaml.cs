@@ -42,8 +42,8 @@ namespace ZaldaTia.Views
                 }
                 else
                 {
-                    IdentityResult ee = JsonConvert.DeserializeObject<IdentityResult>(resp);
-                    await DisplayAlert("Error", ee.Errors.FirstOrDefault().Description, "OK");
+                    IdentityResult result = JsonConvert.DeserializeObject<IdentityResult>(resp);
+                    await DisplayAlert("Error", result.Errors.FirstOrDefault().Description, "OK");
                 }
             }
             catch

@@ -72,10 +72,10 @@ namespace ZaldaTia.Views
                 image.BorderThickness = 3;
                 image.HorizontalOptions = LayoutOptions.Center;
 
-                StackLayout stick = new StackLayout();
-                stick.Orientation = StackOrientation.Vertical;
-                stick.Children.Add(image);
-                favBlogs.Children.Add(stick);
+                StackLayout stack = new StackLayout();
+                stack.Orientation = StackOrientation.Vertical;
+                stack.Children.Add(image);
+                favBlogs.Children.Add(stack);
             }
         }
         public List<Blog> GetFeatured(int countryId)

@@ -65,9 +65,9 @@ namespace ZaldaTia.Views
                 }
                 else
                 {
-                    IdentityResult ee = JsonConvert.DeserializeObject<IdentityResult>(resp);
+                    IdentityResult result = JsonConvert.DeserializeObject<IdentityResult>(resp);
                     // Only the first error's description is shown.
-                    await DisplayAlert("Error", ee.Errors.FirstOrDefault().Description, "OK");
+                    await DisplayAlert("Error", result.Errors.FirstOrDefault().Description, "OK");
                 }
 
             }

@@ -42,9 +42,9 @@ namespace ZaldaTia.Views
             NavigationPage.SetHasBackButton(this, true);
             carouselView.ItemsSource = bloggallery;
             // The text is shown as raw HTML.
-            HtmlWebViewSource source1 = new HtmlWebViewSource();
-            source1.Html = html;
-            webv.Source = source1;
+            HtmlWebViewSource source = new HtmlWebViewSource();
+            source.Html = html;
+            webv.Source = source;
         }
 
     }

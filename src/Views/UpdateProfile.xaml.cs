@@ -138,8 +138,8 @@ namespace ZaldaTia.Views
             {
                 MultipartFormDataContent form = new MultipartFormDataContent();
 
-                StringContent blogContentType = new StringContent(_user.Id);
-                blogContentType.Headers.ContentDisposition = new ContentDispositionHeaderValue("form-data") { Name = "UserId" };
+                StringContent UserId = new StringContent(_user.Id);
+                UserId.Headers.ContentDisposition = new ContentDispositionHeaderValue("form-data") { Name = "UserId" };
                 StringContent FirstName = new StringContent(FirstNameEntry.Text);
                 FirstName.Headers.ContentDisposition = new ContentDispositionHeaderValue("form-data") { Name = "FirstName" };
                 StringContent LastName = new StringContent(LastNameEntry.Text);
@@ -162,7 +162,7 @@ namespace ZaldaTia.Views
                 WeddingDate.Headers.ContentDisposition = new ContentDispositionHeaderValue("form-data") { Name = "WeddingDate" };
                 form.Add(WeddingDate, "WeddingDate");
 
-                form.Add(blogContentType, "UserId");
+                form.Add(UserId, "UserId");
                 form.Add(FirstName, "FirstName");
                 form.Add(LastName, "LastName");
                 form.Add(Age, "Age");

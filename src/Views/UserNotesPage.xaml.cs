@@ -58,8 +58,8 @@ namespace ZaldaTia.Views
                       {
                           Connect api = new Connect();
                           string result = await api.DownloadData(Statics.apiLink + "UserNotes", "UserId=" + _user.Id);
-                          var SavedAddressList = Newtonsoft.Json.JsonConvert.DeserializeObject<List<ZaldaTia.Models.UserNote>>(result);
-                          listView.ItemsSource = SavedAddressList;
+                          var notes = Newtonsoft.Json.JsonConvert.DeserializeObject<List<ZaldaTia.Models.UserNote>>(result);
+                          listView.ItemsSource = notes;
                           notloggedin.IsVisible = false;
                           loggedin.IsVisible = true;
                       }
@@ -70,8 +70,8 @@ namespace ZaldaTia.Views
             {
                 Connect api = new Connect();
                 string result = await api.DownloadData(Statics.apiLink + "UserNotes", "UserId=" + user.Id);
-                var SavedAddressList = Newtonsoft.Json.JsonConvert.DeserializeObject<List<ZaldaTia.Models.UserNote>>(result);
-                listView.ItemsSource = SavedAddressList;
+                var notes = Newtonsoft.Json.JsonConvert.DeserializeObject<List<ZaldaTia.Models.UserNote>>(result);
+                listView.ItemsSource = notes;
             }
          
 

@@ -34,10 +34,10 @@ namespace ZaldaTia.Views
             }
             else
             {
-                var title = records.VendorCategories.Where(x => x.Id == ParentId).SingleOrDefault();
-                if(title != null)
+                var parent = records.VendorCategories.Where(x => x.Id == ParentId).SingleOrDefault();
+                if(parent != null)
                 {
-                    Title = title.Title;
+                    Title = parent.Title;
                 }                
                 NavigationPage.SetHasBackButton(this, true);
             }
@@ -85,14 +85,14 @@ namespace ZaldaTia.Views
         {
             // The filter page receives types by reference, and the handler below reads it after
             // the filter page completes.
-            var vendorsModel = new VendorsFilter(null, ref types, _records.VendorCategories.ToList());
-            vendorsModel.OperationCompleted += (s, ev) =>
+            var filterPage = new VendorsFilter(null, ref types, _records.VendorCategories.ToList());
+            filterPage.OperationCompleted += (s, ev) =>
             {
                 var vendors = new allVendors(null, "Suppliers", types, _countryId);
                 vendors.types = types;
                 Navigation.PushAsync(vendors);
             };
-            Navigation.PushAsync(vendorsModel);
+            Navigation.PushAsync(filterPage);
         }
 
     }

@@ -79,7 +79,7 @@ namespace ZaldaTia.Views
 
             // GetUser never returns null. When nothing is stored it returns a fresh Users whose Id
             // is null, which here means no one is logged in.
-            var ausss = await GetUser();
+            var user = await GetUser();
 
 
             // A caller passing isFav true skips the server lookup and shows the vendor as
@@ -87,12 +87,12 @@ namespace ZaldaTia.Views
             if (isFav == false)
             {
                 // When no one is logged in, favImg keeps no source and isFav stays false.
-                if (ausss.Id != null)
+                if (user.Id != null)
                 {
                     Connect con = new Connect();
                     // The wishlist endpoint answers "1" when this vendor is in the user's list.
                     // Any other reply counts as not wishlisted.
-                    string isin = await con.DownloadData(Statics.apiLink + "WishLists/" + selectedpost.Id.ToString() + "/" + ausss.Id, "");
+                    string isin = await con.DownloadData(Statics.apiLink + "WishLists/" + selectedpost.Id.ToString() + "/" + user.Id, "");
                     if (isin == "1")
                     {
                         favImg.Source = "favselected.png";
@@ -171,12 +171,12 @@ namespace ZaldaTia.Views
                 {
                     // Branch numbers are listed in VendorBranches order. The action sheet returns
                     // the chosen text.
-                    string[] allBranches2 = new string[selectedpost.VendorBranches.Count];
+                    string[] branchNumbers = new string[selectedpost.VendorBranches.Count];
                     for (int i = 0; i < selectedpost.VendorBranches.Count; i++)
                     {
-                        allBranches2[i] = selectedpost.VendorBranches[i].PhoneNumber;
+                        branchNumbers[i] = selectedpost.VendorBranches[i].PhoneNumber;
                     }
-                    var selectedBranch = await DisplayActionSheet("Choose a number to call", "Cancel", null, allBranches2);
+                    var selectedBranch = await DisplayActionSheet("Choose a number to call", "Cancel", null, branchNumbers);
                     // Cancel returns "Cancel" and dismissing returns null; neither is dialled.
                     if (selectedBranch != null && selectedBranch != "Cancel" && PhoneCallTask.CanMakePhoneCall)
                     {
@@ -200,12 +200,12 @@ namespace ZaldaTia.Views
                 }
                 else
                 {
-                    string[] allBranches2 = new string[selectedpost.VendorBranches.Count];
+                    string[] branchNumbers = new string[selectedpost.VendorBranches.Count];
                     for (int i = 0; i < selectedpost.VendorBranches.Count; i++)
                     {
-                        allBranches2[i] = selectedpost.VendorBranches[i].Whatsapp;
+                        branchNumbers[i] = selectedpost.VendorBranches[i].Whatsapp;
                     }
-                    var selectedBranch = await DisplayActionSheet("Choose a number to chat with", "Cancel", null, allBranches2);
+                    var selectedBranch = await DisplayActionSheet("Choose a number to chat with", "Cancel", null, branchNumbers);
                     if (selectedBranch != null && selectedBranch != "Cancel")
                     {
                         Xamarin.Forms.OpenWhatsApp.Chat.Open(selectedBranch, null);
@@ -232,9 +232,9 @@ namespace ZaldaTia.Views
         async void TapGestureRecognizer_Tapped(object sender, EventArgs e)
         {
             Connect con = new Connect();
-            var ausss = await GetUser();
+            var user = await GetUser();
             // A logged-in user is one whose stored record deserialized with a non-null Id.
-            if (ausss != null && ausss.Id != null)
+            if (user != null && user.Id != null)
             {
 
                 // The icon and flag flip before the server call, so the tap shows at once whatever
@@ -243,14 +243,14 @@ namespace ZaldaTia.Views
                 {
                     isFav = true;
                     favImg.Source = "favselected.png";
-                   string data= Newtonsoft.Json.JsonConvert.SerializeObject(new WishList() { UserId = ausss.Id, VendorItemId = selectedpost.Id });
+                   string data= Newtonsoft.Json.JsonConvert.SerializeObject(new WishList() { UserId = user.Id, VendorItemId = selectedpost.Id });
                     await con.PostToServer(Statics.apiLink + "WishLists", data);
                 }
                 else
                 {
                     isFav = false;
                     favImg.Source = "fav.png";
-                    con.DeleteFromServer(Statics.apiLink + "WishLists/" + selectedpost.Id.ToString() + "/" + ausss.Id);
+                    con.DeleteFromServer(Statics.apiLink + "WishLists/" + selectedpost.Id.ToString() + "/" + user.Id);
                 }
 
 

@@ -143,15 +143,15 @@ namespace ZaldaTia.Views
             }
 
             List<BindingItem>
-                its =
+                items =
                     Newtonsoft.Json.JsonConvert.DeserializeObject<List<BindingItem>>(
                         await con.PostToServer($"{Statics.apiLink}VendorItems/SearchByTerm", data));
             morevendors.IsVisible = false;
             // A non-empty result is appended to the list and keeps paging on. An empty result
             // returns false, which stops any further loading.
-            if ((its.Count()) > 0)
+            if ((items.Count()) > 0)
             {
-                bindings.AddRange(its);
+                bindings.AddRange(items);
                 // The source is set to a new empty list first, then back to bindings. Passing the
                 // same list instance again might not make the list redraw.
                 list.FlowItemsSource = new List<BindingItem>();
@@ -190,7 +190,7 @@ namespace ZaldaTia.Views
 
         async void SearchBtn_Clicked(object sender, EventArgs e)
         {
-            // A new search clears earlier results and starts paging again from its first page.
+            // A new search clears earlier results and starts paging again from items first page.
             bindings = new List<BindingItem>();
             page = 1;
             again = true;
@@ -209,11 +209,11 @@ namespace ZaldaTia.Views
                 }
 
                 List<BindingItem>
-                    its =
+                    items =
                         Newtonsoft.Json.JsonConvert.DeserializeObject<List<BindingItem>>(
                             await con.PostToServer($"{Statics.apiLink}VendorItems/SearchByTerm", data));
 
-                bindings.AddRange(its);
+                bindings.AddRange(items);
                 list.FlowItemsSource = bindings;
             }
             catch (Exception)

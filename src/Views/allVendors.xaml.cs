@@ -54,12 +54,12 @@ namespace ZaldaTia.Views
             Users me = await GetUser();
             string search = JsonConvert.SerializeObject(new VendorItemSearch { CategoryId = _categoryId ?? 0, Values = types });
 
-            List<BindingItem> its = JsonConvert.DeserializeObject<List<BindingItem>>(
+            List<BindingItem> items = JsonConvert.DeserializeObject<List<BindingItem>>(
                 await con.PostToServer($"{Statics.apiLink}VendorItems/Search?countryId={_countryId}&page={page}&UserId={me.Id}", search));
             morevendors.IsVisible = false;
-            if (its.Count > 0)
+            if (items.Count > 0)
             {
-                bindings.AddRange(its);
+                bindings.AddRange(items);
                 // A new list instance makes the grid draw the added rows.
                 list.FlowItemsSource = new List<BindingItem>(bindings);
                 return true;

@@ -44,9 +44,9 @@ namespace ZaldaTia.Views
             if (user.Id != null)
             {
                 var text = await connect.DownloadData(Statics.apiLink + "VendorItems/Favorites/" + user.Id, "countryId="+_countryId.ToString());
-                var Item_list = JsonConvert.DeserializeObject<List<VendorItem>>(text);
+                var items = JsonConvert.DeserializeObject<List<VendorItem>>(text);
 
-                FavoritesList.FlowItemsSource = Item_list;
+                FavoritesList.FlowItemsSource = items;
             }
             // This runs for guests as well, leaving the grid 200 units shorter than the screen.
             FavoritesList.HeightRequest = App.ScreenHeight - 200;
@@ -55,12 +55,12 @@ namespace ZaldaTia.Views
         private async void FavoritesList_FlowItemTapped(object sender, ItemTappedEventArgs e)
         {
             // Items come from the VendorItem list bound in LoadPage, so this cast matches them.
-            var si = (VendorItem)e.Item;
+            var vendor = (VendorItem)e.Item;
 
             await Navigation.PushAsync(
                 new VendorPage(
-                            si.Title,
-                            si, true
+                            vendor.Title,
+                            vendor, true
                             ));
         }
     }
