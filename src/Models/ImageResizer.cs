@@ -9,7 +9,7 @@ namespace ZaldaTia.Models
         /// <summary>
         /// Decodes the image, scales it to width × height and gives it back encoded as JPEG.
         /// </summary>
-        public static async System.Threading.Tasks.Task<byte[]> ResizeImage(byte[] imageData, float width, float height)
+        public static async Task<byte[]> ResizeImage(byte[] imageData, float width, float height)
         {
             return await Task.Run(() =>
             {

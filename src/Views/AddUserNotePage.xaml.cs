@@ -36,7 +36,7 @@ namespace ZaldaTia.Views
             userNote.UserId = _user.Id;
             var connect = new Connect();
             var json = JsonConvert.SerializeObject(userNote);
-            var content = await connect.PostToServer(Statics.apiLink + "UserNotes", json);
+            await connect.PostToServer(Statics.apiLink + "UserNotes", json);
             // Raised only after the post is awaited, so subscribers can reload notes that include
             // this one.
             OperationCompleted?.Invoke(this, EventArgs.Empty);

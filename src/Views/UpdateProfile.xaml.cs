@@ -155,7 +155,6 @@ namespace ZaldaTia.Views
                 StringContent PhoneNumber = new StringContent(PhoneNumberEntry.Text);
                 PhoneNumber.Headers.ContentDisposition = new ContentDispositionHeaderValue("form-data") { Name = "PhoneNumber" };
 
-                var date = weddingDate.Date;
                 // ToString uses the device's current culture, so the date text the server receives
                 // follows the device's date format.
                 StringContent WeddingDate = new StringContent(weddingDate.Date.ToString());
@@ -231,7 +230,6 @@ namespace ZaldaTia.Views
 
         async void PickPictureButton_Clicked(object sender, EventArgs e)
         {
-            var b = (Button)sender;
             // The picked image is copied and kept until Update is pressed and then sent as the
             // UImage part. Picking again replaces it; a cancelled pick keeps what was there.
             Stream picked = await DependencyService.Get<IPicturePicker>().GetImageStreamAsync();

@@ -51,10 +51,9 @@ namespace ZaldaTia.Views
                 // loads here when the login produced a user with an id.
                 loginpg.OperationCompleted += async (s, e) =>
                   {
-                      Users loggedUser = await GetUser();
                       // If login yields no id, the not-logged-in panel stays visible and nothing
                       // is downloaded.
-                      _user = loggedUser; if (_user.Id != null)
+                      _user = await GetUser(); if (_user.Id != null)
                       {
                           Connect api = new Connect();
                           string result = await api.DownloadData(Statics.apiLink + "UserNotes", "UserId=" + _user.Id);

@@ -140,8 +140,8 @@ namespace ZaldaTia.Views
                 {
                     // Missing coordinates fall back to 0, so a vendor without a position opens the
                     // map at latitude 0, longitude 0.
-                    double lat = selectedpost.Latitude == null ? 0 : (double)selectedpost.Latitude.Value;
-                    double lon = selectedpost.Longitude == null ? 0 : (double)selectedpost.Longitude.Value;
+                    double lat = selectedpost.Latitude == null ? 0 : selectedpost.Latitude.Value;
+                    double lon = selectedpost.Longitude == null ? 0 : selectedpost.Longitude.Value;
                     var location = new Location(lat, lon);
 
                     var options = new MapLaunchOptions { NavigationMode = NavigationMode.Driving };
@@ -160,11 +160,9 @@ namespace ZaldaTia.Views
                 var PhoneCallTask = Plugin.Messaging.CrossMessaging.Current.PhoneDialer;
                 if (selectedpost.VendorBranches == null || selectedpost.VendorBranches.Count == 0)
                 {
-                    var number = "";
-                    number = selectedpost.PhoneNumber;
                     if (PhoneCallTask.CanMakePhoneCall)
                     {
-                        PhoneCallTask.MakePhoneCall(number);
+                        PhoneCallTask.MakePhoneCall(selectedpost.PhoneNumber);
                     }
                 }
                 else

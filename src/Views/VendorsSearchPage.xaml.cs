@@ -138,7 +138,7 @@ namespace ZaldaTia.Views
             Users me = await GetUser();
             if (me.Id != null)
             {
-                StringContent userId = new StringContent(me.Id.ToString());
+                StringContent userId = new StringContent(me.Id);
                 data.Add(userId, "UserId");
             }
 
@@ -149,7 +149,7 @@ namespace ZaldaTia.Views
             morevendors.IsVisible = false;
             // A non-empty result is appended to the list and keeps paging on. An empty result
             // returns false, which stops any further loading.
-            if ((items.Count()) > 0)
+            if (items.Count > 0)
             {
                 bindings.AddRange(items);
                 // The source is set to a new empty list first, then back to bindings. Passing the
@@ -204,7 +204,7 @@ namespace ZaldaTia.Views
                 Users me = await GetUser();
                 if (me.Id != null)
                 {
-                    StringContent userId = new StringContent(me.Id.ToString());
+                    StringContent userId = new StringContent(me.Id);
                     data.Add(userId, "UserId");
                 }
 
