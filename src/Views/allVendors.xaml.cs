@@ -51,7 +51,7 @@ namespace ZaldaTia.Views
         {
             page += 1;
             Connect con = new Connect();
-            Users me = await GetUser();
+            Users me = await ((AppShell)Shell.Current).GetUser();
             string search = JsonConvert.SerializeObject(new VendorItemSearch { CategoryId = _categoryId ?? 0, Values = types });
 
             List<BindingItem> items = JsonConvert.DeserializeObject<List<BindingItem>>(
@@ -90,25 +90,10 @@ namespace ZaldaTia.Views
             Navigation.PushAsync(new VendorPage(item.Title, item.item, item.FavImg == "favselected.png"));
         }
 
-        /// <summary>
-        /// Gives back an empty Users when nothing is stored under "User".
-        /// </summary>
-        public async Task<Users> GetUser()
-        {
-            Connect con = new Connect();
-            string me = await con.GetData("User");
-            Users u = new Users();
-            if (!string.IsNullOrEmpty(me))
-            {
-                u = JsonConvert.DeserializeObject<Users>(me);
-            }
-            return u;
-        }
-
         async void TapGestureRecognizer_Tapped(object sender, EventArgs e)
         {
             Connect con = new Connect();
-            Users me = await GetUser();
+            Users me = await ((AppShell)Shell.Current).GetUser();
             if (me.Id != null)
             {
                 var img = (Image)sender;
